@@ -1,6 +1,5 @@
 using System.Windows;
 using Win11Debloater.Services;
-using Win11Debloater.Resources;
 
 namespace Win11Debloater;
 
@@ -10,7 +9,7 @@ public partial class AboutWindow : Window
     {
         InitializeComponent();
         TxtVersion.Text = "Version " + AppVersion.Current;
-        TxtCompany.Text = "Contoso Labs";
+        TxtCompany.Text = Branding.CompanyName;
         TxtOrigin.Text = "Designed, developed, and supported in the United States of America.";
         // Only a cached result that reports an update is shown here, so an unchecked or up-to-date
         // cache leaves the status line empty.
@@ -36,7 +35,7 @@ public partial class AboutWindow : Window
             var answer = MessageBox.Show(
                 this,
                 r.Status + "\n\nOpen the download page?",
-                Brand.AppName,
+                Branding.ProductName,
                 MessageBoxButton.YesNo,
                 MessageBoxImage.Information);
             if (answer == MessageBoxResult.Yes)
@@ -54,7 +53,7 @@ public partial class AboutWindow : Window
 
     private void BtnChangelog_Click(object sender, RoutedEventArgs e)
     {
-        TipPromptService.OpenExternal(SiteLinks.ChangelogPage);
+        TipPromptService.OpenExternal(Branding.ChangelogUrl);
     }
 
     private void BtnSupportDev_Click(object sender, RoutedEventArgs e)

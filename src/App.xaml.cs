@@ -31,9 +31,9 @@ public partial class App : Application
             // the original message.
             try { Services.DiagnosticService.WriteCrashLog(ex); } catch { }
             MessageBox.Show(
-                $"Failed to initialize the {Win11Debloater.Resources.Brand.AppName} engine:\n\n{ex.Message}\n\n" +
+                $"Failed to initialize the {Branding.ProductName} engine:\n\n{ex.Message}\n\n" +
                 $"If this keeps happening, check {Services.DiagnosticService.LogsDirectory}",
-                Win11Debloater.Resources.Brand.AppName,
+                Branding.ProductName,
                 MessageBoxButton.OK,
                 MessageBoxImage.Error);
             // Exit code 1 marks failed initialization, and the return skips base.OnStartup.
@@ -87,8 +87,8 @@ public partial class App : Application
             : "A crash log was saved to:\n" + logPath + "\n\nUse About → Report a bug and attach that file.";
 
         MessageBox.Show(
-            $"{Win11Debloater.Resources.Brand.AppName} hit an unexpected error:\n\n{ex.Message}\n\n{extra}",
-            Win11Debloater.Resources.Brand.AppName,
+            $"{Branding.ProductName} hit an unexpected error:\n\n{ex.Message}\n\n{extra}",
+            Branding.ProductName,
             MessageBoxButton.OK,
             MessageBoxImage.Error);
     }

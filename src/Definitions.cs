@@ -1,5 +1,3 @@
-using Win11Debloater.Resources;
-
 namespace Win11Debloater;
 
 /// <summary>
@@ -16,8 +14,8 @@ public static class Definitions
     /// Keys match case-insensitively, so "Tier-1" and "tier-1" are the same entry. Because the
     /// initializer uses the indexer, a repeated key silently replaces the earlier text instead of
     /// throwing, so a new id must not reuse an existing one in any casing. The two entries that
-    /// embed Brand.AppName and SiteLinks.Domain are built once, when the type is first used, so
-    /// later changes to those values are not reflected.
+    /// embed Branding.ProductName and Branding.PrimaryDomain are built once, when the type is first
+    /// used, so later changes to those values are not reflected.
     /// </summary>
     private static readonly Dictionary<string, (string Title, string Body)> Map =
         new(StringComparer.OrdinalIgnoreCase)
@@ -37,7 +35,7 @@ public static class Definitions
             ["block-telemetry"] = ("Telemetry (DiagTrack)", "Sets telemetry policy to the minimum and disables the DiagTrack service. Reduces diagnostic data sent to Microsoft. Some security features still need basic telemetry."),
             ["defender"] = ("Disable Defender", "Turns off Windows Defender real-time protection. Only offered on Aggressive/Kiosk. Dangerous — use only on locked-down machines where you understand the risk."),
             ["skip-restore"] = ("Continue if restore point fails", "Normally Apply stops if a System Restore checkpoint cannot be created. Check this only if Restore is disabled and you accept applying without that safety net."),
-            ["check-updates"] = ("Check for updates", "Once a day on launch, " + Brand.AppName + " asks " + SiteLinks.Domain + " whether a newer version exists. That request sends a random install ID and the version number only — no name, hardware ID, or usage data. About → Check for updates still works if this is off."),
+            ["check-updates"] = ("Check for updates", "Once a day on launch, " + Branding.ProductName + " asks " + Branding.PrimaryDomain + " whether a newer version exists. That request sends a random install ID and the version number only — no name, hardware ID, or usage data. About → Check for updates still works if this is off."),
             ["app-copilot"] = ("Windows Copilot app", "Removes the Copilot Store/app package. Pair with the Persistent Block for lasting policy lock."),
             ["app-widgets"] = ("Widgets / Web Experience Pack", "Removes the Widgets package that powers the taskbar news/weather board."),
             ["app-clipchamp"] = ("Clipchamp", "Microsoft’s built-in video editor. Safe to remove if you use other editors."),
@@ -61,7 +59,7 @@ public static class Definitions
             ["app-office-hub"] = ("Office / Microsoft 365 hub", "Office promotion hub — not a full Office install. Removes the nagging hub tile."),
             ["app-solitaire"] = ("Microsoft Solitaire Collection", "Solitaire with ads. Purely optional."),
             ["app-people"] = ("Microsoft People", "Contacts app. Often unused if you rely on Outlook contacts."),
-            ["app-store"] = ("Microsoft Store", "Removes Microsoft Store. That breaks the Store itself, updates for apps that only update through the Store, and often the Xbox app / Game Pass. Windows Update can put Store apps back. This feels one-way — getting Store back usually means System Restore, reinstalling Windows, or Microsoft’s own repair steps. " + Brand.AppName + " does not reinstall the Store. Uncheck this if you still need Store or Xbox."),
+            ["app-store"] = ("Microsoft Store", "Removes Microsoft Store. That breaks the Store itself, updates for apps that only update through the Store, and often the Xbox app / Game Pass. Windows Update can put Store apps back. This feels one-way — getting Store back usually means System Restore, reinstalling Windows, or Microsoft’s own repair steps. " + Branding.ProductName + " does not reinstall the Store. Uncheck this if you still need Store or Xbox."),
             ["app-edge"] = ("Microsoft Edge", "Edge browser. Removing it can break some Windows help links; other browsers can replace it."),
             ["app-onedrive"] = ("OneDrive sync client", "Removes the OneDrive app package. Prefer the Persistent Block OneDrive option for update-resistant blocking.")
         };
