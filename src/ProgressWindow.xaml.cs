@@ -114,7 +114,7 @@ namespace Win11Debloater
             Dispatcher.Invoke(() =>
             {
                 _isRunning = false;
-                var fromOutput = DiagnosticService.ResolveLogPath(_log.ToString());
+                var fromOutput = DiagnosticService.ParseLogPath(_log.ToString());
                 // Prefers a LOGPATH marker in the output, then the caller's path, then the newest
                 // session log.
                 _logPath = fromOutput ?? logPath ?? DiagnosticService.FindLatestSessionLog();
