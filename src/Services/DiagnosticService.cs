@@ -288,15 +288,14 @@ namespace Win11Debloater.Services
                 return;
             }
 
-            var full = path;
             // The case-insensitive match fits Windows paths, but a path written differently to the
             // same file is not caught.
-            if (files.Any(f => f.Equals(full, StringComparison.OrdinalIgnoreCase)))
+            if (files.Any(f => f.Equals(path, StringComparison.OrdinalIgnoreCase)))
             {
                 return;
             }
 
-            files.Add(full);
+            files.Add(path);
         }
 
         private static void AddTextEntry(ZipArchive zip, string name, string content)
