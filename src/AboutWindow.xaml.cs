@@ -10,7 +10,7 @@ public partial class AboutWindow : Window
         InitializeComponent();
         TxtVersion.Text = "Version " + AppVersion.Current;
         TxtCompany.Text = Branding.CompanyName;
-        TxtOrigin.Text = "Designed, developed, and supported in the United States of America.";
+        TxtOrigin.Text = Branding.OriginNotice;
         // Only a cached result that reports an update is shown here, so an unchecked or up-to-date
         // cache leaves the status line empty.
         var cached = UpdateCheckService.CachedBannerResult();
