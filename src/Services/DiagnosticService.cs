@@ -24,7 +24,7 @@ namespace Win11Debloater.Services
             get
             {
                 var localApp = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-                return Path.Combine(localApp, "WinBaseline", "logs");
+                return Path.Combine(localApp, Branding.AppDataFolderName, "logs");
             }
         }
 
